@@ -251,6 +251,9 @@ namespace TaskTracker
 				SetOffTask(_CurrentTask);
 			}
 
+			// A tray icon still shown when the message loop ends keeps the process alive under Mono.
+			_NotifyIcon.Visible = false;
+
 			IconBarEventArgs args = new IconBarEventArgs();
 			args.ExitClicked = true;
 			// Send notification to owner (ExitClicked==true)
@@ -366,8 +369,9 @@ namespace TaskTracker
 					item.DragDrop += new System.Windows.Forms.DragEventHandler(Task_DragDrop);
 					item.DragOver += new System.Windows.Forms.DragEventHandler(Task_DragOver);
 					// CreateLinksSubmenu returns null when the task has no link files, so the item
-					// then has no dropdown arrow.
-					item.DropDown = CreateLinksSubmenu(task);
+					// then has no dropdown arrow (Mono throws on a null DropDown).
+					ContextMenuStrip linksSubmenu = CreateLinksSubmenu(task);
+					if (linksSubmenu != null) { item.DropDown = linksSubmenu; }
 					list.Add(item);
 				}
 			}
@@ -484,7 +488,7 @@ namespace TaskTracker
 				{
 					filePath = Path.Combine(task.TaskFolder,
 								Path.GetFileNameWithoutExtension(nextFilePath) + ".lnk");
-					Utils.CreateLink(nextFilePath, filePath);
+					Utils.CreateLink(filePath, nextFilePath);
 					// The submenu is rebuilt after each link, so new links show without rebuilding
 					// the whole menu.
 					item.DropDown = CreateLinksSubmenu(task);

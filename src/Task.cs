@@ -186,6 +186,7 @@ namespace TaskTracker
             _Visible = true;
             _Id = Guid.NewGuid().ToString();
             _LogCollection.TaskId = _Id;
+            _LinkedTasks = new List<string>();
             _CurrentLog = null;
         }
 
@@ -234,6 +235,8 @@ namespace TaskTracker
                 return;
             }
             _StartTime = DateTime.UtcNow;
+            // The idle total belongs to the log, so each log starts from zero.
+            _IdleTime = new TimeSpan();
             _CurrentLog = new Log();
             _CurrentLog.Start = _StartTime;
             Trace.TraceInformation(" StartTime: {0}", _StartTime.ToString());
@@ -273,9 +276,6 @@ namespace TaskTracker
             {
                 return;
             }
-            // The idle total starts from zero here, so the log keeps only idle time counted after
-            // the latest SetIdleOn.
-            _IdleTime = new TimeSpan();
             _IsIdle = true;
             // Idle is measured from the last user input, not from when idleness was detected.
             _StartIdleTime = TimerIdle.GetLastInputTime();

@@ -45,6 +45,7 @@ namespace TaskTracker
 			// The idle threshold is only checked once per Interval, so idle detection can be late
 			// by up to TimerTime seconds.
 			_TimerIdle.IdleTime = (int)_Settings.IdleTime*1000;
+			_TimerIdle.LockWorkStationOnIdle = _Settings.LockWorkStationOnIdle;
 			_TimerIdle.IdleStart += new EventHandler(TimerIdle_IdleStart);
 			_TimerIdle.IdleStop += new EventHandler(TimerIdle_IdleEnd);
 			_TimerIdle.Start();
@@ -156,8 +157,6 @@ namespace TaskTracker
 				{
 					_TimerIdle.Interval = (int)_Settings.TimerTime*1000;
 					_TimerIdle.IdleTime = (int)_Settings.IdleTime*1000;
-					// LockWorkStationOnIdle is only applied here, after the settings dialog is
-					// confirmed. It is never set at startup.
 					_TimerIdle.LockWorkStationOnIdle = _Settings.LockWorkStationOnIdle;
 					_TimerBackUp.Interval = (int)_Settings.BackUpTime*1000;
 				}

@@ -46,7 +46,7 @@ namespace TaskTracker
             this.richTextBox.Clear();
 
             // get the times selected, add da day - 1 second..
-            monthCalendar.SelectionEnd += new TimeSpan(23, 59, 59);
+            DateTime selectionEnd = monthCalendar.SelectionEnd.Date + new TimeSpan(23, 59, 59);
 
             // make a report of tasks and their total time for each task within the time range selected in the control
             Font regFont = richTextBox.Font;
@@ -59,7 +59,7 @@ namespace TaskTracker
             TimeSpan totalNoIdle = new TimeSpan();
             foreach (Task task in _taskCollection)
             {
-                LogCollection logs = task.LogCollection.GetLogsBetween(this.monthCalendar.SelectionStart, this.monthCalendar.SelectionEnd);
+                LogCollection logs = task.LogCollection.GetLogsBetween(this.monthCalendar.SelectionStart, selectionEnd);
 
                 TimeSpan span = logs.GetTotalTime(false);
                 TimeSpan spanWithoutIdle = logs.GetTotalTime(true);
