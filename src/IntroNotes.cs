@@ -155,6 +155,14 @@ namespace TaskTracker
             InitializeComponent();
         }
         /// <summary>
+        ///     Mono scales the groups after the Resize handler ran, so the layout is set again.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            EntryNotes_Resize(this, e);
+        }
+        /// <summary>
         ///     Close notes
         /// </summary>
         void button1_Click(object sender, EventArgs e)
