@@ -624,7 +624,15 @@ namespace TaskTracker
 			// extension.
 			string filePath = Path.Combine(_TaskCollection[item.Name].TaskFolder,
 						e.ClickedItem.Text + ".lnk");
-			System.Diagnostics.Process.Start(filePath);
+			// Mono's shell execute hands no document to the desktop, so xdg-open is asked there.
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				System.Diagnostics.Process.Start("xdg-open", "\"" + filePath + "\"");
+			}
+			else
+			{
+				System.Diagnostics.Process.Start(filePath);
+			}
 		}
 
 		/// <summary>

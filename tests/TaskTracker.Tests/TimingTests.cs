@@ -22,8 +22,10 @@ namespace TaskTracker.Tests
             Assert.True(Item(bar, timed.Id).Checked);
             Assert.Same(Get<Icon>(bar, "_IconOn"), icon.Icon);
 
+            bool okShown = false;
             OnDialog<IntroNotes>(notes =>
             {
+                okShown = Get<GroupBox>(notes, "grpNotes").Bottom < Get<Button>(notes, "button1").Top;
                 notes.Notes = "Done";
                 notes.Reminder = "Next";
                 Get<CheckBox>(notes, "chkNotShow").Checked = true;
@@ -31,6 +33,7 @@ namespace TaskTracker.Tests
             });
             Item(bar, timed.Id).PerformClick();
 
+            Assert.True(okShown);
             Assert.Null(bar.CurrentTask);
             Assert.False(Item(bar, timed.Id).Checked);
             Assert.Same(Get<Icon>(bar, "_IconOff"), icon.Icon);
