@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -41,6 +42,9 @@ namespace TaskTracker.Tests
             {
                 Get<NotifyIcon>(bar, "_NotifyIcon").Visible = false;
             }
+            // The trace log that each program start opens
+            Trace.Close();
+            Trace.Listeners.Clear();
             Clean();
         }
 
@@ -50,7 +54,11 @@ namespace TaskTracker.Tests
             {
                 Directory.Delete(folder, true);
             }
-            foreach (string file in new string[] { "Tasks.xml", "Settings.xml", "CoTaskTraker.lnk", "CoTaskTracker.log" })
+            foreach (string file in new string[] { "Tasks.xml", "Settings.xml", "CoTaskTraker.lnk" })
+            {
+                File.Delete(file);
+            }
+            foreach (string file in Directory.GetFiles(".", "*CoTaskTracker.log"))
             {
                 File.Delete(file);
             }
