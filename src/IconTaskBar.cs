@@ -624,10 +624,13 @@ namespace TaskTracker
 			// extension.
 			string filePath = Path.Combine(_TaskCollection[item.Name].TaskFolder,
 						e.ClickedItem.Text + ".lnk");
-			// Mono's shell execute hands no document to the desktop, so xdg-open is asked there.
+			// Mono's shell execute opens no shortcut, so the shortcut's target is handed to the
+			// desktop's opener, xdg-open.
 			if (Environment.OSVersion.Platform == PlatformID.Unix)
 			{
-				System.Diagnostics.Process.Start("xdg-open", "\"" + filePath + "\"");
+				IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)
+							new IWshRuntimeLibrary.WshShellClass().CreateShortcut(filePath);
+				System.Diagnostics.Process.Start("xdg-open", "\"" + shortcut.TargetPath + "\"");
 			}
 			else
 			{

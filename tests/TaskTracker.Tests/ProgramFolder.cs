@@ -54,11 +54,10 @@ namespace TaskTracker.Tests
             {
                 Directory.Delete(folder, true);
             }
-            foreach (string file in new string[] { "Tasks.xml", "Settings.xml", "CoTaskTraker.lnk" })
-            {
-                File.Delete(file);
-            }
-            foreach (string file in Directory.GetFiles(".", "*CoTaskTracker.log"))
+            File.Delete("Tasks.xml");
+            File.Delete("Settings.xml");
+            // The trace log and the start-at-log-in shortcut
+            foreach (string file in Directory.GetFiles(".", "*.log").Concat(Directory.GetFiles(".", "*.lnk")))
             {
                 File.Delete(file);
             }

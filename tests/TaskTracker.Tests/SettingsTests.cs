@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -31,7 +32,7 @@ namespace TaskTracker.Tests
             Settings saved = Settings.Load("Settings.xml");
             Assert.Equal(new object[] { 5, 120, 180, true, true },
                 new object[] { saved.TimerTime, saved.IdleTime, saved.BackUpTime, saved.LockWorkStationOnIdle, saved.StartWithWindows });
-            Assert.Contains("TargetPath=" + Application.ExecutablePath, File.ReadAllLines("CoTaskTraker.lnk"));
+            Assert.Contains("TargetPath=" + Application.ExecutablePath, File.ReadAllLines(Directory.GetFiles(".", "*.lnk").Single()));
         }
 
         [Fact]
