@@ -534,35 +534,34 @@ namespace TaskTracker
 			// current task.
 			if (previousSelectedTaskItem == newSelectedTaskItem)
 			{
+				// New current task is none (Idle user); the notes dialog closed without OK leaves
+				// the task running and checked.
+				if (!SetOffTask(_CurrentTask)) { return; }
+
 				// Set_User_Turn_Off the current task
 				newSelectedTaskItem.Checked = false;
 
-				// New current task is none (Idle user)
-				SetOffTask(_CurrentTask);
-
-				// SetOffTask may return early when the notes dialog is cancelled, but the task is
-				// still cleared here.
 				SetToolTipToTask(_CurrentTask, newSelectedTaskItem);
 
 				_CurrentTask = null;
 			}
 			else
 			{
-				// Set the new task (Allways check)
-				newSelectedTaskItem.Checked = true;
-
 				// Set_User_Turn_Off the previous task (if one)
 				if (previousSelectedTaskItem != null)
 				{
-					previousSelectedTaskItem.Checked = false;
 					// The previous task is stopped before the new one is started, so only one task
-					// is timed at any moment.
-					SetOffTask(_TaskCollection[previousSelectedTaskItem.Name]);
+					// is timed at any moment; while it runs no other task starts.
+					if (!SetOffTask(_TaskCollection[previousSelectedTaskItem.Name])) { return; }
+					previousSelectedTaskItem.Checked = false;
 
 					// This runs before _CurrentTask is replaced, so the tooltip text comes from
 					// the task that is still current.
 					SetToolTipToTask(_CurrentTask, previousSelectedTaskItem);
 				}
+
+				// Set the new task (Allways check)
+				newSelectedTaskItem.Checked = true;
 
 				// New current task
 				_CurrentTask = _TaskCollection[newSelectedTaskItem.Name];
@@ -743,10 +742,11 @@ namespace TaskTracker
 		/// <remarks>Can not call SetOnTask inside this function if you change
 		/// to another task because Gui is already locked and shows the query
 		/// dialog runs in background => application hangup</remarks>
-		private void SetOffTask(Task task)
+		/// <returns>False when the notes dialog is closed without OK and the task runs on</returns>
+		private bool SetOffTask(Task task)
 		{
 			// No task can not set off (Used this in closing)
-			if (task == null) { return; }
+			if (task == null) { return true; }
 			
 			// We don't add notes on Idle (cleaning in SetOnTask)
 			string newNotes = string.Empty;
@@ -763,7 +763,7 @@ namespace TaskTracker
 				form.Text = "Entry notes for task " + task.Name;
 				// Cancelling the dialog returns before the task is stopped, so the clock keeps
 				// running and the icon stays on.
-				if (DialogResult.OK != form.ShowDialog()) { return; }
+				if (DialogResult.OK != form.ShowDialog()) { return false; }
 
 				newNotes = form.Notes;
 				newReminder = form.Reminder;
@@ -778,6 +778,7 @@ namespace TaskTracker
 
 			// Is off already
 			_NotifyIcon.Icon = _IconOff;
+			return true;
 		}
 
 		public void SetIdleOn()

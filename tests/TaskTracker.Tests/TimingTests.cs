@@ -44,6 +44,30 @@ namespace TaskTracker.Tests
         }
 
         [Fact]
+        public void ClosingTheNotesWithoutOkKeepsTheRunningTaskAndStartsNoOther()
+        {
+            TaskCollection tasks = new TaskCollection();
+            Task running = NewTask(tasks, "Running");
+            Task other = NewTask(tasks, "Other");
+            IconTaskBar bar = Bar(tasks);
+            NotifyIcon icon = Get<NotifyIcon>(bar, "_NotifyIcon");
+            Item(bar, running.Id).PerformClick();
+
+            foreach (string clicked in new string[] { running.Id, other.Id })
+            {
+                OnDialog<IntroNotes>(notes => notes.Close());
+                Item(bar, clicked).PerformClick();
+
+                Assert.Same(running, bar.CurrentTask);
+                Assert.True(Item(bar, running.Id).Checked);
+                Assert.False(Item(bar, other.Id).Checked);
+                Assert.Same(Get<Icon>(bar, "_IconOn"), icon.Icon);
+                Assert.NotNull(Get<Log>(running, "_CurrentLog"));
+                Assert.Null(Get<Log>(other, "_CurrentLog"));
+            }
+        }
+
+        [Fact]
         public void NotesGivenWhileATaskRunsGoIntoItsLog()
         {
             TaskCollection tasks = new TaskCollection();
