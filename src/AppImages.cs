@@ -53,8 +53,11 @@ namespace TaskTracker
         public static System.Drawing.Icon GetIcon(Icon icon)
         {
             Assembly a = Assembly.GetExecutingAssembly();
-            return new System.Drawing.Icon(a.GetManifestResourceStream
-                (string.Format("TaskTracker.Icons.{0}.ico", icon.ToString())));
+            using (System.IO.Stream stream = a.GetManifestResourceStream
+                (string.Format("TaskTracker.Icons.{0}.ico", icon.ToString())))
+            {
+                return new System.Drawing.Icon(stream);
+            }
         }
     }
 }

@@ -319,6 +319,7 @@ namespace TaskTracker
 
 			// Show the tasks editor dummy until is closed
 			form.ShowDialog();
+			form.Dispose();
 
 			// Refresh the menu was changed for the task edition options
 			ToolStripMenuItem selectedOldMenuTask = GetSelectedTask(_TaskListMenu);
@@ -499,11 +500,10 @@ namespace TaskTracker
 				foreach (string nextFilePath in (string[])e.Data.GetData(
 							DataFormats.FileDrop))
 				{
-					// File.Copy without overwrite throws when a file of the same name is already
-					// in the task folder.
+					// A file of the same name already in the task folder is replaced, as a link is.
 					File.Copy(nextFilePath,
 								Path.Combine(task.TaskFolder,
-								Path.GetFileName(nextFilePath)));
+								Path.GetFileName(nextFilePath)), true);
 				}
 			}
 		}
@@ -763,11 +763,12 @@ namespace TaskTracker
 				form.Text = "Entry notes for task " + task.Name;
 				// Cancelling the dialog returns before the task is stopped, so the clock keeps
 				// running and the icon stays on.
-				if (DialogResult.OK != form.ShowDialog()) { return false; }
+				if (DialogResult.OK != form.ShowDialog()) { form.Dispose(); return false; }
 
 				newNotes = form.Notes;
 				newReminder = form.Reminder;
 				task.QueryReminder = form.IsShowAgain;
+				form.Dispose();
 			}
 
 			//  Idle work time
@@ -824,9 +825,13 @@ namespace TaskTracker
 				{
 					// Hours and Minutes drop whole days, so a total of 25h 10m is shown as 1h 10m.
 					TimeSpan activityWorkTime = _TimeWorkedToday + taskWorkTime;
+					// The name is cut to 37 characters, so with the longest times (23h 59m) the text
+					// stays under the 64 characters that NotifyIcon takes.
+					string name = _CurrentTask.Name.Length > 37 ?
+								_CurrentTask.Name.Substring(0, 37) : _CurrentTask.Name;
 					_NotifyIcon.Text = string.Format("Task: {0} - " +
 								"{1}h {2}m ",
-								_CurrentTask.Name,
+								name,
 								taskWorkTime.Hours,
 								taskWorkTime.Minutes);
 					_NotifyIcon.Text += string.Format("/ {0}h {1}m",
@@ -836,8 +841,8 @@ namespace TaskTracker
 				catch (Exception ex)
 				{
 					Utils.TraceUnmanagedException(ex);
-					// Setting NotifyIcon.Text throws when the text has 64 characters or more,
-					// which a long task name can reach; the failure is only traced.
+					// Setting NotifyIcon.Text throws when the text has 64 characters or more; the
+					// failure is only traced.
 					System.Diagnostics.Trace.TraceWarning("Exception to set the text "
 									+ "to the NotifyIcon");
 				}

@@ -120,6 +120,12 @@ namespace TaskTracker
                 Trace.TraceWarning("Settings file {0} not found", fileName);
                 settings = new Settings();                
             }
+            catch (InvalidOperationException ex)
+            {
+                // A file that can not be read, such as bad XML, gives the defaults as a missing one.
+                Utils.TraceUnmanagedException(ex);
+                settings = new Settings();
+            }
             finally
             {
                 if (reader != null) reader.Close();

@@ -402,10 +402,10 @@ namespace TaskTracker
         private void UpdateSettings()
         {
             _Settings.TimerTime = (int)this.numTimer.Value;
-            // Minutes back to seconds, truncated: 2.5 gives 150, and 1.01 gives 60 (60.6
-            // truncated).
-            _Settings.IdleTime = (int)(this.numIdleTime.Value * 60);
-            _Settings.BackUpTime = (int)(this.numBackUpTime.Value * 60);
+            // Minutes back to seconds, rounded: 2.5 gives 150, and 1.33 or 1.3333 (80 s shown as
+            // it was loaded) gives 80.
+            _Settings.IdleTime = (int)Math.Round(this.numIdleTime.Value * 60);
+            _Settings.BackUpTime = (int)Math.Round(this.numBackUpTime.Value * 60);
             _Settings.LockWorkStationOnIdle = this.chkLockOnIdle.Checked;
             _Settings.StartWithWindows = this.chkStartWithWindows.Checked;
             // Autostart is applied to the system on OK, before the file is saved.

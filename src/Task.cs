@@ -161,7 +161,7 @@ namespace TaskTracker
             {
                 // The folder is named after the Id, not the name, so renaming never moves it; only
                 // the shortcut carries the name. This path is relative to the current directory,
-                // while TaskFolderFull is rooted at the startup path.
+                // and TaskFolderFull is the same folder as a full path.
                 return String.Format("Task_{0}", _Id);
             }
         }
@@ -171,7 +171,7 @@ namespace TaskTracker
         {
             get
             {
-                return Path.Combine(Application.StartupPath, this.TaskFolder);
+                return Path.GetFullPath(this.TaskFolder);
             }
         }
 
@@ -288,8 +288,9 @@ namespace TaskTracker
             if (_IsIdle)
             {
                 // Ticks are treated as milliseconds and truncated to whole seconds. For example,
-                // 300500 gives 300 s, which is 5 min.
-                int elapsed = (int)((TimerIdle.GetTickCount() - _StartIdleTime) / 1000);
+                // 300500 gives 300 s, which is 5 min. As in TimerIdle.OnTick, the subtraction is
+                // unsigned, so it survives the tick counter wrapping.
+                int elapsed = (int)(unchecked((uint)TimerIdle.GetTickCount() - (uint)_StartIdleTime) / 1000);
                 TimeSpan idle = new TimeSpan(0, 0, elapsed);
                 _IdleTime += idle;
                 _IsIdle = false;

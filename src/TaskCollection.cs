@@ -171,9 +171,10 @@ namespace TaskTracker
         public void SetOnTask(Task task)
         {
             task.SetOn();
+            // A link to a task that is gone or has no name is passed over, here and below.
             foreach(string id in task.LinkedTasks)
             {
-                this[id].SetOn();
+                if (this[id] != null) this[id].SetOn();
             }
         }
         /// <summary>
@@ -187,7 +188,7 @@ namespace TaskTracker
             task.SetOff(notes, reminder);
             foreach (string id in task.LinkedTasks)
             {
-                this[id].SetOff(notes, reminder);
+                if (this[id] != null) this[id].SetOff(notes, reminder);
             }
         }
         /// <summary>
@@ -199,7 +200,7 @@ namespace TaskTracker
             task.SetIdleOn();
             foreach (string id in task.LinkedTasks)
             {
-                this[id].SetIdleOn();
+                if (this[id] != null) this[id].SetIdleOn();
             }
         }
         /// <summary>
@@ -211,7 +212,7 @@ namespace TaskTracker
             task.SetIdleOff();
             foreach (string id in task.LinkedTasks)
             {
-                this[id].SetIdleOff();
+                if (this[id] != null) this[id].SetIdleOff();
             }
         }
     }

@@ -24,8 +24,9 @@ namespace TaskTracker
 			Application.ApplicationExit += new EventHandler(OnApplicationExit);
 
 			_Settings = Settings.Load(SettingsFileName);
-			_TaskCollection = TaskCollection.Load(TasksFileName);
-			// An empty or missing task file opens the task manager before the tray icon exists.
+			_TaskCollection = TaskCollection.Load(TasksFileName) ?? new TaskCollection();
+			// An empty, missing or unreadable task file opens the task manager before the tray icon
+			// exists.
 			if( _TaskCollection.Count <= 0 ) 
 			{
 				MessageBox.Show("There is not task file in the application folder. In the next dialog you will can add tasks", "Attention",

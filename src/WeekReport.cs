@@ -59,7 +59,8 @@ namespace TaskTracker
             TimeSpan totalNoIdle = new TimeSpan();
             foreach (Task task in _taskCollection)
             {
-                LogCollection logs = task.LogCollection.GetLogsBetween(this.monthCalendar.SelectionStart, selectionEnd);
+                // The logs are kept in UTC and the calendar's days are local.
+                LogCollection logs = task.LogCollection.GetLogsBetween(this.monthCalendar.SelectionStart.ToUniversalTime(), selectionEnd.ToUniversalTime());
 
                 TimeSpan span = logs.GetTotalTime(false);
                 TimeSpan spanWithoutIdle = logs.GetTotalTime(true);

@@ -30,6 +30,8 @@ namespace TaskTracker.Tests
             Task task = NewTask(tasks, "Idle");
             Task linked = NewTask(tasks, "Linked");
             tasks.LinkTasks(task, linked);
+            // A link to a task that is gone is passed over.
+            task.LinkedTasks.Add("gone");
             // Each idle period counts from the last input, so with none for 2 s each counts 2 s or more.
             for (int wait = 0; wait < 50 && SecondsSinceInput() < 2; wait++) { Thread.Sleep(100); }
 

@@ -46,6 +46,10 @@ namespace TaskTracker.Tests
 
             Call(bar, "Task_DragDrop", item, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
             Assert.Equal("Content", File.ReadAllText(Path.Combine(task.TaskFolder, "Dropped.txt")));
+            // Dropped again once changed
+            File.WriteAllText(dropped, "Changed");
+            Call(bar, "Task_DragDrop", item, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
+            Assert.Equal("Changed", File.ReadAllText(Path.Combine(task.TaskFolder, "Dropped.txt")));
             File.Delete(dropped);
         }
 

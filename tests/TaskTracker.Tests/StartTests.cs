@@ -33,5 +33,26 @@ namespace TaskTracker.Tests
             Assert.True(timerIdle.LockWorkStationOnIdle);
             Assert.Equal(30000, Get<Timer>(context, "_TimerBackUp").Interval);
         }
+
+        [Fact]
+        public void UnreadableFilesStartAsMissingOnesWithTheTaskManagerAndTheDefaults()
+        {
+            File.WriteAllText("Tasks.xml", "<Tasks><Task id=\"a\"");
+            File.WriteAllText("Settings.xml", "<Settings><IdleTime>6s</IdleTime></Settings>");
+            bool managerShown = false;
+            OnDialog<TasksManager>(manager =>
+            {
+                managerShown = true;
+                manager.Close();
+            });
+            // The "no task file" message
+            OnDialog<Form>(message => message.Close());
+
+            TimeApplicationContext context = Context();
+
+            Assert.True(managerShown);
+            Assert.Empty(Get<TaskCollection>(context, "_TaskCollection"));
+            Assert.Equal(Settings.Default.IdleTime * 1000, Get<TimerIdle>(context, "_TimerIdle").IdleTime);
+        }
     }
 }

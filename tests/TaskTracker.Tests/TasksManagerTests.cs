@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
@@ -34,6 +35,34 @@ namespace TaskTracker.Tests
             Assert.True(File.Exists(Path.Combine(added.TaskFolder, ".Mine.lnk")));
             Assert.False(File.Exists(Path.Combine(added.TaskFolder, "." + Task.DefaultName + ".lnk")));
             Assert.Empty(other.LinkedTasks);
+        }
+
+        [Fact]
+        public void AddedTaskKeepsItsShortcutAndLogsInTheWorkingFolderWhereverThatIs()
+        {
+            string working = Path.Combine(Path.GetTempPath(), "TaskTrackerWorking");
+            Directory.CreateDirectory(working);
+            Environment.CurrentDirectory = working;
+            try
+            {
+                TaskCollection tasks = new TaskCollection();
+                TasksManager manager = new TasksManager(tasks);
+                manager.Show();
+
+                Click(manager, "btnAdd");
+                tasks[0].SetOn();
+                tasks[0].SetOff("Kept", string.Empty);
+                tasks.SaveLogCollection(true);
+
+                string folder = Path.Combine(working, tasks[0].TaskFolder);
+                Assert.True(File.Exists(Path.Combine(folder, "." + Task.DefaultName + ".lnk")));
+                Assert.Contains("Kept", File.ReadAllText(Path.Combine(folder, "Logs.xml")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = Application.StartupPath;
+                Directory.Delete(working, true);
+            }
         }
 
         [Fact]
