@@ -116,6 +116,18 @@ namespace TaskTracker
 			// Closing is cancelled while Hold is checked, so the menu stays open until Hold is
 			// cleared.
 			_TaskListMenu.Closing += new ToolStripDropDownClosingEventHandler(TaskListMenu_Closing);
+			// Mono's menu hands no drag events on to its items, so it gives them to the task item
+			// under the pointer; .NET raises them on the menu only away from such items.
+			_TaskListMenu.DragOver += delegate(object sender, System.Windows.Forms.DragEventArgs e)
+			{
+				ToolStripItem item = _TaskListMenu.GetItemAt(_TaskListMenu.PointToClient(new Point(e.X, e.Y)));
+				if (item != null && item.AllowDrop) { Task_DragOver(item, e); }
+			};
+			_TaskListMenu.DragDrop += delegate(object sender, System.Windows.Forms.DragEventArgs e)
+			{
+				ToolStripItem item = _TaskListMenu.GetItemAt(_TaskListMenu.PointToClient(new Point(e.X, e.Y)));
+				if (item != null && item.AllowDrop) { Task_DragDrop(item, e); }
+			};
 
 			// Task bar icon
 			_NotifyIcon = new NotifyIcon();

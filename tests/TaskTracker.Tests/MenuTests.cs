@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -37,19 +38,24 @@ namespace TaskTracker.Tests
             IconTaskBar bar = Bar(tasks);
             ToolStripMenuItem item = Item(bar, task.Id);
             DataObject data = new DataObject(DataFormats.FileDrop, new string[] { dropped });
+            // Dropped on the task item of the open menu
+            ContextMenuStrip menu = Get<ContextMenuStrip>(bar, "_TaskListMenu");
+            menu.Show(0, 0);
+            Point at = menu.PointToScreen(new Point(item.Bounds.X + 2, item.Bounds.Y + 2));
 
             // CTRL+SHIFT
-            Call(bar, "Task_DragDrop", item, new DragEventArgs(data, 8 + 4, 0, 0, DragDropEffects.All, DragDropEffects.Link));
+            Call(menu, "OnDragDrop", new DragEventArgs(data, 8 + 4, at.X, at.Y, DragDropEffects.All, DragDropEffects.Link));
             Assert.Equal("Content", File.ReadAllText(dropped));
             Assert.Contains("TargetPath=" + dropped, File.ReadAllLines(Path.Combine(task.TaskFolder, "Dropped.lnk")));
             Assert.Contains("Dropped", item.DropDownItems.Cast<ToolStripItem>().Select(link => link.Text));
 
-            Call(bar, "Task_DragDrop", item, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
+            Call(menu, "OnDragDrop", new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.All, DragDropEffects.Copy));
             Assert.Equal("Content", File.ReadAllText(Path.Combine(task.TaskFolder, "Dropped.txt")));
             // Dropped again once changed
             File.WriteAllText(dropped, "Changed");
-            Call(bar, "Task_DragDrop", item, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
+            Call(menu, "OnDragDrop", new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.All, DragDropEffects.Copy));
             Assert.Equal("Changed", File.ReadAllText(Path.Combine(task.TaskFolder, "Dropped.txt")));
+            menu.Close();
             File.Delete(dropped);
         }
 
