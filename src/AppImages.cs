@@ -23,7 +23,7 @@ namespace TaskTracker
             AppCascade
         }
 
-        static AppImages _Instace;
+        static AppImages _Instance;
 
         /// <summary>
         /// Lazily creates the single instance on first access; this is not thread safe.
@@ -32,12 +32,12 @@ namespace TaskTracker
         {
             get
             {
-                if (_Instace != null) 
-                    return _Instace;
+                if (_Instance != null) 
+                    return _Instance;
 
-                _Instace = new AppImages();
+                _Instance = new AppImages();
 
-                return _Instace;
+                return _Instance;
             }
         }
 

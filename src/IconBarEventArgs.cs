@@ -19,7 +19,7 @@ namespace TaskTracker
         /// Public backing field for TaskClicked, so it can be set directly as well as through the
         /// property.
         /// </summary>
-        public string _TaskCliked;
+        public string _TaskClicked;
 
         /// <summary>
         ///     Enumeration of items to open
@@ -59,8 +59,8 @@ namespace TaskTracker
         /// </summary>
         public string TaskClicked
         {
-            get { return _TaskCliked; }
-            set { _TaskCliked = value; }
+            get { return _TaskClicked; }
+            set { _TaskClicked = value; }
         }
     }
 }

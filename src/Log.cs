@@ -54,7 +54,7 @@ namespace TaskTracker
 		{
 			// The setter converts line breaks in notes to the system form, as text read from XML
 			// may use bare line feeds.
-			set { _Notes = Utils.SetSytemNewLine(value); }
+			set { _Notes = Utils.SetSystemNewLine(value); }
 			get { return _Notes; }
 		}
 

@@ -111,9 +111,9 @@ namespace TaskTracker
         public string Reminder
         {
             get { return _Reminder; }
-            // The reminder is always stored after passing through Utils.SetSytemNewLine, including
+            // The reminder is always stored after passing through Utils.SetSystemNewLine, including
             // values set by SetOff.
-            set { _Reminder = Utils.SetSytemNewLine(value); }
+            set { _Reminder = Utils.SetSystemNewLine(value); }
         }
 
         [XmlAttribute("lastLog")]

@@ -24,7 +24,7 @@ namespace TaskTracker
             get { return _Description; }
             // Newlines are turned into the system form when set, because XML reading can leave
             // only \n.
-            set { _Description = Utils.SetSytemNewLine(value); }
+            set { _Description = Utils.SetSystemNewLine(value); }
         }
     }
 

@@ -13,7 +13,7 @@ namespace TaskTracker
         /// </summary>
         /// <param name="str">Source string</param>
         /// <returns>Corrected string</returns>
-        public static string SetSytemNewLine(string str)
+        public static string SetSystemNewLine(string str)
         {
             // Only strings that have \n and no \r are converted, so "a\nb" becomes "a\r\nb" on
             // Windows and text that already has \r\n is left as it is. A null str throws.
