@@ -58,7 +58,7 @@ namespace TaskTracker
 		// Clock
 		TimeSpan _TimeWorkedToday;
 
-		IconBarEventHandler h; //ref to the handler
+		IconBarEventHandler _EventHandler; //ref to the handler
 
 		#endregion Data
 
@@ -269,7 +269,7 @@ namespace TaskTracker
 			IconBarEventArgs args = new IconBarEventArgs();
 			args.ExitClicked = true;
 			// Send notification to owner (ExitClicked==true)
-			if (h != null) { h(this, args); }
+			if (_EventHandler != null) { _EventHandler(this, args); }
 		}
 
 		/// <summary>
@@ -312,7 +312,7 @@ namespace TaskTracker
 			GC.Collect();
 
 			// Send notification to owner if it is a tool tip form form
-			if (h != null) { h(this, args); }
+			if (_EventHandler != null) { _EventHandler(this, args); }
 		}
 
 		/// <summary>
@@ -446,7 +446,7 @@ namespace TaskTracker
 			}
 			catch (Exception e)
 			{
-				Utils.TraceUnmanagedException(e);
+				Utils.TraceUnhandledException(e);
 			}
 
 			return null;
@@ -581,11 +581,11 @@ namespace TaskTracker
 			}
 
 			// Send notification to owner.
-			if (h != null)
+			if (_EventHandler != null)
 			{
 				IconBarEventArgs args = new IconBarEventArgs();
 				args.TaskClicked = newSelectedTaskItem.Name;
-				h(this, args); // We don't need (no ref) else error accessing to thread.
+				_EventHandler(this, args); // We don't need (no ref) else error accessing to thread.
 			}
 		}
 
@@ -822,9 +822,9 @@ namespace TaskTracker
 			// The accessors are synchronized on this instance, so adding and removing handlers
 			// from several threads do not race on the delegate.
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add { h += value; }
+			add { _EventHandler += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove { h -= value; }
+			remove { _EventHandler -= value; }
 		}
 
 		private void NotifyIcon_MouseMove(object sender, MouseEventArgs e)
@@ -852,7 +852,7 @@ namespace TaskTracker
 				}
 				catch (Exception ex)
 				{
-					Utils.TraceUnmanagedException(ex);
+					Utils.TraceUnhandledException(ex);
 					// Setting NotifyIcon.Text throws when the text has 64 characters or more; the
 					// failure is only traced.
 					System.Diagnostics.Trace.TraceWarning("Exception to set the text "

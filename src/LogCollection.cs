@@ -135,15 +135,15 @@ namespace TaskTracker
 		/// than a day.
 		/// UPDATED: Including idle time
 		/// </summary>
-		public TimeSpan GetTotalTime(bool idleIncluded)
+		public TimeSpan GetTotalTime(bool withoutIdle)
 		{
 			// Sumarize
 			TimeSpan sum = new TimeSpan();
 			foreach (Log log in _List)
 			{
-				// When idleIncluded is true, idle time is subtracted: start 9:00, end 10:00 and
+				// When withoutIdle is true, idle time is subtracted: start 9:00, end 10:00 and
 				// idle 0:15 add 45 minutes.
-				sum += log.End - log.Start - (idleIncluded ? log.Idle : TimeSpan.Zero);
+				sum += log.End - log.Start - (withoutIdle ? log.Idle : TimeSpan.Zero);
 			}
 
 			return sum;

@@ -123,7 +123,7 @@ namespace TaskTracker
             catch (InvalidOperationException ex)
             {
                 // A file that can not be read, such as bad XML, gives the defaults as a missing one.
-                Utils.TraceUnmanagedException(ex);
+                Utils.TraceUnhandledException(ex);
                 settings = new Settings();
             }
             finally
@@ -148,7 +148,7 @@ namespace TaskTracker
             }
             catch (Exception ex)
             {
-                Utils.TraceUnmanagedException(ex);
+                Utils.TraceUnhandledException(ex);
                 // Rethrown after tracing so a failed save is not silent.
                 throw ex;
             }

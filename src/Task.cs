@@ -348,7 +348,7 @@ namespace TaskTracker
             }
             catch (Exception e)
             {
-                Utils.TraceUnmanagedException(e);
+                Utils.TraceUnhandledException(e);
                 _LogCollectionReaded = false;
                 throw e;
             }
@@ -396,7 +396,7 @@ namespace TaskTracker
             }
             catch (Exception e)
             {
-                Utils.TraceUnmanagedException(e);
+                Utils.TraceUnhandledException(e);
                 throw e;
             }
             finally

@@ -62,7 +62,7 @@ namespace TaskTracker
             }
             catch (Exception ex)
             {
-                Utils.TraceUnmanagedException(ex);
+                Utils.TraceUnhandledException(ex);
                 // Rethrown after tracing so the caller sees that the save failed; the writer is
                 // still closed in finally.
                 throw ex;
@@ -103,7 +103,7 @@ namespace TaskTracker
             {
                 // Any other failure, such as bad XML, is only traced, and Load then returns null,
                 // so callers must check for it.
-                Utils.TraceUnmanagedException(ex);
+                Utils.TraceUnhandledException(ex);
             }
             finally
             {

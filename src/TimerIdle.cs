@@ -53,9 +53,9 @@ namespace TaskTracker
 			// Both tick values are cast to uint before subtracting, so the difference stays
 			// correct when Environment.TickCount wraps. For example, last input at 4294967000 and
 			// now at 200 gives 496 ms.
-			long lCurrentMillisec = unchecked((uint)TimerIdle.GetTickCount() - (uint)TimerIdle.GetLastInputTime());
+			long idleMilliseconds = unchecked((uint)TimerIdle.GetTickCount() - (uint)TimerIdle.GetLastInputTime());
 			// IdleTime is in milliseconds. An IdleTime of 0 makes every tick count as idle.
-			if( lCurrentMillisec >= _IdleTime )
+			if( idleMilliseconds >= _IdleTime )
 			{
 				// This guard raises IdleStart once per idle period, not on every tick.
 				if( !_IsIdle )

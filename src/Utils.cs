@@ -23,10 +23,10 @@ namespace TaskTracker
                 return str;
         }
         /// <summary>
-        ///     Traces an unhundeled excepton
+        ///     Traces an unhandled exception
         /// </summary>
         /// <param name="e">Exception</param>
-        public static void TraceUnmanagedException(Exception e)
+        public static void TraceUnhandledException(Exception e)
         {
             // Traces only the source and message, not the stack trace.
             Trace.TraceError("Unhandled exception in: {0}" + 
