@@ -609,9 +609,8 @@ namespace TaskTracker
 			menu = item.Owner as ContextMenuStrip;
 			if (menu == null) { return; }
 
-			MouseButtons buttons = e.Button;
 			// Only the middle button opens the editor; a left click still reaches Task_Click.
-			if (buttons != MouseButtons.Middle) { return; }
+			if (e.Button != MouseButtons.Middle) { return; }
 
 			// Edition creteria first
 			Task task = _TaskCollection[item.Name];
@@ -875,7 +874,7 @@ namespace TaskTracker
 					IntroText form = new IntroText();
 					form.Text = string.Format("Edit current log for task: {0}",
 								_CurrentTask.Name);
-					form.TextString = _NotesToAdd.ToString();
+					form.TextString = _NotesToAdd;
 					// Empty text is ignored, so notes that were collected are never cleared from
 					// this dialog.
 					if (form.ShowDialog() == DialogResult.OK &&

@@ -150,7 +150,7 @@ namespace TaskTracker
         {
             get
             {
-                return String.Format("Logs.xml");
+                return "Logs.xml";
             }
         }
 
@@ -291,8 +291,7 @@ namespace TaskTracker
                 // 300500 gives 300 s, which is 5 min. As in TimerIdle.OnTick, the subtraction is
                 // unsigned, so it survives the tick counter wrapping.
                 int elapsed = (int)(unchecked((uint)TimerIdle.GetTickCount() - (uint)_StartIdleTime) / 1000);
-                TimeSpan idle = new TimeSpan(0, 0, elapsed);
-                _IdleTime += idle;
+                _IdleTime += new TimeSpan(0, 0, elapsed);
                 _IsIdle = false;
             }
             Trace.TraceInformation(" IdleTime: {0}", _IdleTime);

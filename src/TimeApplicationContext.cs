@@ -42,10 +42,10 @@ namespace TaskTracker
 			_TimerIdle = new TimerIdle();
 			// Settings are in seconds and the timers take milliseconds. For example, 30 becomes
 			// 30000.
-			_TimerIdle.Interval = (int)_Settings.TimerTime*1000;
+			_TimerIdle.Interval = _Settings.TimerTime*1000;
 			// The idle threshold is only checked once per Interval, so idle detection can be late
 			// by up to TimerTime seconds.
-			_TimerIdle.IdleTime = (int)_Settings.IdleTime*1000;
+			_TimerIdle.IdleTime = _Settings.IdleTime*1000;
 			_TimerIdle.LockWorkStationOnIdle = _Settings.LockWorkStationOnIdle;
 			_TimerIdle.IdleStart += new EventHandler(TimerIdle_IdleStart);
 			_TimerIdle.IdleStop += new EventHandler(TimerIdle_IdleEnd);
@@ -53,7 +53,7 @@ namespace TaskTracker
 
 			// Timer es para Guardar los cambios de las tareas en el xml
 			_TimerBackUp = new System.Windows.Forms.Timer();
-			_TimerBackUp.Interval = (int)_Settings.BackUpTime*1000;
+			_TimerBackUp.Interval = _Settings.BackUpTime*1000;
 			_TimerBackUp.Tick += new EventHandler(TimerBackUp_Tick);
 			_TimerBackUp.Start();
 		}
@@ -156,10 +156,10 @@ namespace TaskTracker
 				SettingsDlg settingsDlg = new SettingsDlg(_Settings, SettingsFileName);
 				if( settingsDlg.ShowDialog() == DialogResult.OK )
 				{
-					_TimerIdle.Interval = (int)_Settings.TimerTime*1000;
-					_TimerIdle.IdleTime = (int)_Settings.IdleTime*1000;
+					_TimerIdle.Interval = _Settings.TimerTime*1000;
+					_TimerIdle.IdleTime = _Settings.IdleTime*1000;
 					_TimerIdle.LockWorkStationOnIdle = _Settings.LockWorkStationOnIdle;
-					_TimerBackUp.Interval = (int)_Settings.BackUpTime*1000;
+					_TimerBackUp.Interval = _Settings.BackUpTime*1000;
 				}
 				break;
 			case IconBarEventArgs.Open.TaskManager:
