@@ -550,7 +550,7 @@ namespace TaskTracker
 				// the task running and checked.
 				if (!SetOffTask(_CurrentTask)) { return; }
 
-				// Set_User_Turn_Off the current task
+				// Turn off the current task
 				newSelectedTaskItem.Checked = false;
 
 				SetToolTipToTask(_CurrentTask, newSelectedTaskItem);
@@ -559,7 +559,7 @@ namespace TaskTracker
 			}
 			else
 			{
-				// Set_User_Turn_Off the previous task (if one)
+				// Turn off the previous task (if one)
 				if (previousSelectedTaskItem != null)
 				{
 					// The previous task is stopped before the new one is started, so only one task

@@ -133,7 +133,6 @@ namespace TaskTracker
 		/// Sum all start end time difference. We are not rounding to minutes, because it
 		/// need some extra code to handle rest of seconds, and the time stamp is shown less
 		/// than a day.
-		/// UPDATED: Including idle time
 		/// </summary>
 		public TimeSpan GetTotalTime(bool withoutIdle)
 		{
