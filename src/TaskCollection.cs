@@ -127,7 +127,7 @@ namespace TaskTracker
         ///     Save tasks logs.
         /// </summary>
         /// <param name="releaseLogs">
-        ///     True if instances of <see cref="TaskTracker.TaskLog"/> should 
+        ///     True if instances of <see cref="TaskTracker.Log"/> should 
         ///     be released after savig.
         /// </param>
         public void SaveLogCollection(bool releaseLogs)
