@@ -171,10 +171,9 @@ namespace TaskTracker
         public void SetOnTask(Task task)
         {
             task.SetOn();
-            // A link to a task that is gone or has no name is passed over, here and below.
-            foreach(string id in task.LinkedTasks)
+            foreach (Task linked in GetLinkedTasks(task))
             {
-                if (this[id] != null) this[id].SetOn();
+                linked.SetOn();
             }
         }
         /// <summary>
@@ -186,9 +185,9 @@ namespace TaskTracker
         public void SetOffTask(Task task, string notes, string reminder)
         {
             task.SetOff(notes, reminder);
-            foreach (string id in task.LinkedTasks)
+            foreach (Task linked in GetLinkedTasks(task))
             {
-                if (this[id] != null) this[id].SetOff(notes, reminder);
+                linked.SetOff(notes, reminder);
             }
         }
         /// <summary>
@@ -198,9 +197,9 @@ namespace TaskTracker
         public void SetIdleOnTask(Task task)
         {
             task.SetIdleOn();
-            foreach (string id in task.LinkedTasks)
+            foreach (Task linked in GetLinkedTasks(task))
             {
-                if (this[id] != null) this[id].SetIdleOn();
+                linked.SetIdleOn();
             }
         }
         /// <summary>
@@ -210,9 +209,21 @@ namespace TaskTracker
         public void SetIdleOffTask(Task task)
         {
             task.SetIdleOff();
+            foreach (Task linked in GetLinkedTasks(task))
+            {
+                linked.SetIdleOff();
+            }
+        }
+        /// <summary>
+        ///     The tasks linked to a task, each looked up once; a link to a task that is gone or
+        ///     has no name is passed over.
+        /// </summary>
+        IEnumerable<Task> GetLinkedTasks(Task task)
+        {
             foreach (string id in task.LinkedTasks)
             {
-                if (this[id] != null) this[id].SetIdleOff();
+                Task linked = this[id];
+                if (linked != null) yield return linked;
             }
         }
     }
