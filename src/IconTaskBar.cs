@@ -99,10 +99,9 @@ namespace TaskTracker
 			_TaskCollection = taskCollection;
 
 			// The taskbar Icon image
-			Assembly a = Assembly.GetExecutingAssembly();
 			_IconOff = AppImages.GetIcon(AppImages.Icon.Clock);
-			_IconOn = new Icon(a.GetManifestResourceStream("TaskTracker.Icons.ClockOn.ico"));
-			_IconIdle = new Icon(a.GetManifestResourceStream("TaskTracker.Icons.ClockIdle.ico"));
+			_IconOn = AppImages.GetIcon(AppImages.Icon.ClockOn);
+			_IconIdle = AppImages.GetIcon(AppImages.Icon.ClockIdle);
 
 			// The items menu
 			_TaskListMenu = new ContextMenuStrip();
@@ -157,7 +156,6 @@ namespace TaskTracker
 		private ToolStripItem[] CreateCommandsMenu()
 		{
 			// Get the menu icons
-			Assembly a = Assembly.GetExecutingAssembly();
 			// The menu icons are borrowed from the form resources of the dialogs they open, so
 			// each entry shows the same icon as its window.
 			ComponentResourceManager rm1 = new ComponentResourceManager(
@@ -168,18 +166,14 @@ namespace TaskTracker
 						typeof(WeekReport));
 
 			ImageList imageList = new ImageList();
-			imageList.Images.Add(ItemExit,
-						new Icon(a.GetManifestResourceStream(
-						"TaskTracker.Icons.Cancel.ico")));
+			imageList.Images.Add(ItemExit, AppImages.GetIcon(AppImages.Icon.Cancel));
 			imageList.Images.Add(ItemTaskManager, (System.Drawing.Icon)(
 						rm1.GetObject("$this.Icon")));
 			imageList.Images.Add(ItemSettings, (System.Drawing.Icon)(
 						rm2.GetObject("$this.Icon")));
 			imageList.Images.Add(ItemReports, (System.Drawing.Icon)(
 						rm3.GetObject("$this.Icon")));
-			imageList.Images.Add(ItemActions,
-						new Icon(a.GetManifestResourceStream(
-						"TaskTracker.Icons.AppCascade.ico")));
+			imageList.Images.Add(ItemActions, AppImages.GetIcon(AppImages.Icon.AppCascade));
 
 			// Build the list
 			List<ToolStripItem> list = new List<ToolStripItem>(3);
