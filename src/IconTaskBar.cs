@@ -762,18 +762,19 @@ namespace TaskTracker
 			// or closing (idle activity can not be stopped!)
 			if (task.QueryReminder)
 			{
-				IntroNotes form = new IntroNotes();
-				form.Reminder = task.Reminder;
-				form.Notes = _NotesToAdd;
-				form.Text = "Entry notes for task " + task.Name;
-				// Cancelling the dialog returns before the task is stopped, so the clock keeps
-				// running and the icon stays on.
-				if (DialogResult.OK != form.ShowDialog()) { form.Dispose(); return false; }
+				using (IntroNotes form = new IntroNotes())
+				{
+					form.Reminder = task.Reminder;
+					form.Notes = _NotesToAdd;
+					form.Text = "Entry notes for task " + task.Name;
+					// Cancelling the dialog returns before the task is stopped, so the clock keeps
+					// running and the icon stays on.
+					if (DialogResult.OK != form.ShowDialog()) { return false; }
 
-				newNotes = form.Notes;
-				newReminder = form.Reminder;
-				task.QueryReminder = form.IsShowAgain;
-				form.Dispose();
+					newNotes = form.Notes;
+					newReminder = form.Reminder;
+					task.QueryReminder = form.IsShowAgain;
+				}
 			}
 
 			//  Idle work time
